@@ -1,0 +1,27 @@
+namespace VisitorAnalyzer.Test
+{
+	using System;
+	using System.Linq;
+	using AnalyzerFx.Analyzer;
+	using Microsoft.CodeAnalysis;
+	using Microsoft.CodeAnalysis.CSharp.Syntax;
+
+	internal class FormTestConfig : AnalysisExecuter
+	{
+		public FormTestConfig(Analysis analysis) : base(analysis)
+		{
+		}
+
+		protected override void Configuration()
+		{
+			var editboxClass = analysis.Compilation.SyntaxTrees
+				.Select(tree => tree.GetRoot().DescendantNodes().OfType<ClassDeclarationSyntax>().SingleOrDefault())
+				.Where(node => node != null && node.Identifier.ToString() == "Editbox")
+				.Single();
+
+			analysis.Compilation.GetSemanticModel(editboxClass.SyntaxTree).GetDeclaredSymbol(editboxClass);
+
+			Console.WriteLine(editboxClass.Identifier);
+		}
+	}
+}

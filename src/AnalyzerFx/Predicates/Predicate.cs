@@ -1,0 +1,15 @@
+using Microsoft.CodeAnalysis;
+
+namespace AnalyzerFx.Predicates
+{
+    public interface Predicate
+    {
+        Compilation Context { set; }
+
+        string Condition { get; }
+
+        bool Evaluate(SyntaxNode subject);
+
+        ResultCache Cache { get; }
+    }
+}

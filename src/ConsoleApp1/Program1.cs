@@ -1,0 +1,31 @@
+using ConsoleApp1;
+using Microsoft.CodeAnalysis;
+using System;
+using System.IO;
+
+namespace ConsoleApp1
+{
+    class Program1
+    {
+        static void Main1(string[] args)
+        {
+            try
+            {
+                string filePathRelativeToCwd = args.Length > 0  ? args[0] : "..\\..\\..\\..\\..\\Test\\Task2\\Shapes.sln";
+                Console.WriteLine("Current directory: " + Directory.GetCurrentDirectory());
+
+                Compilation compilation3 = AnalysisLoader_2.SingleProjectFromSolutionPath(filePathRelativeToCwd);
+                Console.WriteLine(compilation3.ToString());
+            }
+            catch (Exception e)
+            {
+                Console.ForegroundColor = ConsoleColor.Red;
+                Console.WriteLine(e.ToString());
+                Console.ResetColor();
+            }
+
+            // Keep console visible until key pressed
+            Console.ReadKey();
+        }
+    }
+}
