@@ -7,7 +7,7 @@ namespace ConsoleApp1
 {
     class Program1
     {
-        static void Main1(string[] args)
+        static void Main(string[] args)
         {
             try
             {

@@ -43,7 +43,7 @@ namespace AnalyzerFx.Analyzer
             {
                 Origin.Report(
                     SearchReport.CreateForFailure(
-                    Nodes.Count() == 0 ? SearchReport.FailureReason.Emptiness : SearchReport.FailureReason.Prolificness,
+                    Nodes.Count() == 0 ? SearchReport.FailureReason.NotFound : SearchReport.FailureReason.MultipleFound,
                     Filters,
                     key,
                     detailedMessageOverride)
@@ -101,8 +101,8 @@ namespace AnalyzerFx.Analyzer
             }
             SimpleReport simpleReport =
                 simpleCondition(Nodes)
-                ? SimpleReport.CreateForSuccess(conditionMessage)
-                : SimpleReport.CreateForFailure(conditionMessage);
+                ? SimpleReport.CreateForSuccess(conditionMessage, Origin.TaskContext)
+                : SimpleReport.CreateForFailure(conditionMessage, Origin.TaskContext);
             Origin.Report(simpleReport);
         }
     }

@@ -1,3 +1,4 @@
+using AnalyzerFx.Types;
 using Microsoft.CodeAnalysis;
 using System;
 using System.Collections.Generic;
@@ -57,6 +58,18 @@ public static class TypedSymbolExtensions
     {
         String attributeNameWithAttributePostfix = attribute + "Attribute";
         return symbol.GetAttributes().FirstOrDefault(attr => (attr.AttributeClass!.Name == attribute) || (attr.AttributeClass!.Name == attributeNameWithAttributePostfix));
+    }
+
+    /// <summary>
+    /// Determines if one of the attribute's constructor arguments equals one of the texts, ignoring case.
+    /// </summary>
+    /// <param name="attribute"></param>
+    /// <param name="texts">The accepted texts.</param>
+    /// <returns></returns>
+    public static bool AttributeHasCtorArgument_CompareNoCase(this AttributeData attribute, params string[] texts)
+    {
+        return attribute.ConstructorArguments.Any(argument =>
+            argument.Value is string value && texts.Any(text => string.Equals(value, text, StringComparison.OrdinalIgnoreCase)));
     }
 
     /// <summary>
@@ -133,6 +146,21 @@ public static class TypedSymbolExtensions
         //Check typeToCheck is an IEnumerable of the element type
         return typeToCheck.AllInterfaces.Any(infType => infType.Equals(boundGenericEnumerableType)) ||
                typeToCheck.Equals(boundGenericEnumerableType);
+    }
+
+    /// <summary>
+    /// Determines if the typeSymbol is an array or an IEnumerable2 whose element type the proxy matches.
+    /// </summary>
+    /// <param name="typeToCheck"></param>
+    /// <param name="elementType"></param>
+    /// <returns></returns>
+    public static bool IsCollectionOfType(this ITypeSymbol typeToCheck, TypeProxy elementType)
+    {
+        if (typeToCheck is IArrayTypeSymbol arrayType)
+            return elementType.Matches(arrayType.ElementType);
+        return typeToCheck.AllInterfaces.Prepend(typeToCheck).OfType<INamedTypeSymbol>().Any(inf =>
+            inf.OriginalDefinition.SpecialType == SpecialType.System_Collections_Generic_IEnumerable_T &&
+            elementType.Matches(inf.TypeArguments.First()));
     }
 
     private static INamedTypeSymbol getSymbol_GenericEnumerable(ITypeSymbol elementType, Compilation compilation)

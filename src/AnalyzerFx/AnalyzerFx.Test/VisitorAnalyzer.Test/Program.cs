@@ -10,6 +10,24 @@ namespace AnalyzerFx
 	
 	class Program
 	{
+		static void Main(string[] args)
+		{
+			var project = AnalysisLoader.SingleProjectFromSolutionPath(args[1]);
+			AnalysisExecuter analysis = args[0] switch
+			{
+				"Equipment" => new EquipmentConfig(project),
+				"Template" => new TemplateConfig(project),
+				"Form" => new FormConfig(project),
+				"FormTest" => new FormTestConfig(project),
+				"Hello" => new HelloConfig(project),
+				_ => throw new ArgumentException("Unknown check: " + args[0] + " (Equipment, Template, Form, FormTest or Hello)")
+			};
+			analysis.Execute();
+
+			Console.WriteLine(project.Path);
+			OutputReport(analysis.AllResults());
+		}
+
 		static void BZ_ShapesTest()
 		{
 			var project = AnalysisLoader.SingleProjectFromSolutionPath(@"d:\Tanszek\BZ\Test\Task2 - DotNetCore\Shapes.sln");
@@ -107,7 +125,8 @@ namespace AnalyzerFx
 
 		public static void OutputReport(IEnumerable<Report> AnalysisReport)
 		{
-			Console.WindowWidth += 20;
+			if (OperatingSystem.IsWindows())
+				Console.WindowWidth += 20;
 
 			foreach (Report report in AnalysisReport)
 			{
@@ -147,6 +166,7 @@ namespace AnalyzerFx
 		public ValidationReportHelper(Analysis analysis)
 		{
 			this.analysis = analysis;
+			SymbolManager.Compilation = analysis.Compilation;
 		}
 
 		public IMethodSymbol ValidateGetSingle_DesciptionAttributedMethod(string attributeText, bool notFoundIsSuccess = false)
@@ -253,7 +273,7 @@ namespace AnalyzerFx
 
 		public void Validate_HasEnoughComments()
 		{
-			var commentCount = CommentHelper.GetCommentCount(this.analysis.Compilation, CommentKind.All, ignoreFileWildcards: new string[] { "AssemblyInfo.cs" });
+			var commentCount = CommentHelper.GetCommentCount(this.analysis.Compilation, CommentKind.All, excludeSourceFiles: new string[] { "AssemblyInfo.cs" });
 			this.analysis.ReportSimple(commentCount >= 10, "The source code must be provided with an adequate number of comments (code comments)");
 
 		}
