@@ -22,7 +22,7 @@ namespace AnalyzerFx.Validation
 		public static void AssertHasExactlyOneBaseClass_That_ImplementsInterface(CompilationContext compilationCtx, SyntaxNode interfaceNode)
 		{
 			var interfaceType = new Types.DeclarationType(compilationCtx.Interfaces.Nodes[0]);
-			var implNodes = compilationCtx.Classes.Filter(new Predicates.HasNoBase()).Filter(new Predicates.HasInterface(interfaceType));
+			var implNodes = compilationCtx.Classes.Filter(new Predicates.HasNoBase { Context = compilationCtx.Compilation }).Filter(new Predicates.HasInterface(interfaceType) { Context = compilationCtx.Compilation });
 			var interfaceName = SyntaxHelper.Identify(interfaceNode);
 			if (implNodes.Nodes.Count == 0)
 				Assert.Fail("There is no (base) class in the project that implements the " + interfaceName + " interface");
@@ -33,12 +33,14 @@ namespace AnalyzerFx.Validation
 		public static void AssertIsBaseClassAbstract(CompilationContext compilationCtx, SyntaxNode interfaceNode)
 		{
 			var interfaceType = new Types.DeclarationType(compilationCtx.Interfaces.Nodes[0]);
-			var implNodes = compilationCtx.Classes.Filter(new Predicates.HasNoBase()).Filter(new Predicates.HasInterface(interfaceType));
+			var implNodes = compilationCtx.Classes.Filter(new Predicates.HasNoBase { Context = compilationCtx.Compilation }).Filter(new Predicates.HasInterface(interfaceType) { Context = compilationCtx.Compilation });
 			var interfaceName = SyntaxHelper.Identify(interfaceNode);
 			if (implNodes.Nodes.Count == 0)
 				Assert.Fail("There is no (base) class in the project that implements the " + interfaceName + " interface");
 			if (implNodes.Nodes.Count > 1)
 				Assert.Fail("There is more than one (base) class in the project that implements the " + interfaceName + " interface");
+			if (!new Predicates.IsAbstract { Context = compilationCtx.Compilation }.Evaluate(implNodes.Nodes[0]))
+				Assert.Fail("The (base) class in the project that implements the " + interfaceName + " interface is not abstract");
 		}
 
 
