@@ -1,0 +1,4 @@
+public class Broken
+{
+    private int count = "none";
+}

@@ -1,0 +1,5 @@
+public class Circle : Shape
+{
+    public override double Area() => 3.14;
+    public override string Category => "Round";
+}

@@ -1,0 +1,4 @@
+namespace Controls
+{
+    public class Textbox { }
+}

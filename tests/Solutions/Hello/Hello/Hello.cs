@@ -1,0 +1,6 @@
+namespace Hello
+{
+    public interface EmptyInterface { }
+
+    public class HelloWorld : EmptyInterface { }
+}
