@@ -1,6 +1,8 @@
 using System.Reflection;
 using AnalyzerFx.Analyzer;
 using AnalyzerFx.Helpers;
+using AnalyzerFx.Reporting;
+using AnalyzerFx.Test;
 using AnalyzerFx.Validation;
 using ConsoleApp1;
 
@@ -109,6 +111,19 @@ public class JobTests
 
         StringAssert.Contains(output, "The [Hello.EmptyInterface] satisfies the following conditions: [Interface, Is type EmptyInterface].");
         StringAssert.Contains(output, "The [Hello.HelloWorld] satisfies the following conditions: [Class, Implements the EmptyInterface interface].");
+    }
+
+    [TestMethod]
+    public void GradingTest_DoReport_FailsWithTheUnmetConditions()
+    {
+        var check = new EquipmentConfig(AnalysisLoader.SingleProjectFromSolutionPath(Solution("Faulty")));
+        check.Execute();
+
+        var message = Assert.ThrowsException<AssertFailedException>(() => Reporter.DoReport(check.AllResults(), includeSuccessfulSteps: true, reportIfNoIssuesFound: false)).Message;
+
+        StringAssert.Contains(message, "The task did not meet at least one validation condition.");
+        StringAssert.Contains(message, "\t1. Satisfied condition: The [Inventory.IEquipment] satisfies the following conditions: [Interface].");
+        StringAssert.Contains(message, "\t2. Unsatisfied condition: More than one element satisfies");
     }
 
     [TestMethod]
