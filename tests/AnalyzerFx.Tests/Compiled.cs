@@ -16,7 +16,8 @@ public static class Compiled
     public static Analysis Analysis(params string[] sources) => new()
     {
         Compilation = CSharpCompilation.Create("Student",
-            sources.Select((source, i) => CSharpSyntaxTree.ParseText(source, path: $"File{i}.cs")), References)
+            sources.Select((source, i) => CSharpSyntaxTree.ParseText(source, path: $"File{i}.cs")), References,
+            new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary))
     };
 
     /// <summary>
