@@ -1,4 +1,5 @@
 using AnalyzerFx.Analyzer;
+using AnalyzerFx.Helpers;
 using AnalyzerFx.Predicates;
 using AnalyzerFx.Reporting;
 using AnalyzerFx.Types;
@@ -74,6 +75,19 @@ public class ReportingTests
     }
 
     private const string Source = "interface I { }\nclass A : I { }\nclass B : I { void M() { } }\nclass C { }";
+
+    [TestMethod]
+    public void Fetch_PicksOutInterfacesAndMembers()
+    {
+        var analysis = Compiled.Analysis("interface A { }\nnamespace N { interface B { } class C { interface D { } int P { set { } } int Q => 1; int R { get; } void M() { } } }");
+        string[] Names(Group group) => group.Nodes.Select(SyntaxHelper.Identify).ToArray();
+
+        CollectionAssert.AreEqual(new[] { "A", "B", "D" }, Names(analysis.FetchInterfaces()));
+        CollectionAssert.AreEqual(new[] { "A", "B" }, Names(analysis.FetchUnnestedInterfaces()));
+        CollectionAssert.AreEqual(new[] { "M", "Q", "R" }, Names(analysis.FetchGetterOrMethodOfClass(analysis.Node("C"))));
+        CollectionAssert.AreEqual(new[] { "M" }, Names(analysis.FetchMethodOfClass(analysis.Node("C"))));
+        Assert.AreEqual(3, analysis.GetInterfaces().Length);
+    }
 
     [TestMethod]
     public void FoundSingle_ReportsNoneOneOrSeveralAndLabelsTheOne()
