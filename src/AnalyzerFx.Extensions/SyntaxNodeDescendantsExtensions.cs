@@ -12,7 +12,7 @@ namespace AnalyzerFx.Extensions
         {
             return descendantNodes.OfType<ObjectCreationExpressionSyntax>()
                                   .Any(n => (createdTypePredicate is null || createdTypePredicate(n.Type)) &&
-                                            (argumentsPredicate is null || argumentsPredicate(n.ArgumentList.Arguments)));
+                                            (argumentsPredicate is null || argumentsPredicate(n.ArgumentList?.Arguments ?? default)));
         }
 
         public static bool CheckDescendants_CreatesObjectOfType(this IEnumerable<SyntaxNode> descendantNodes, INamedTypeSymbol? expectedType, Func<SeparatedSyntaxList<ArgumentSyntax>, bool>? argumentsPredicate, SemanticModel semanticModel)
@@ -22,7 +22,7 @@ namespace AnalyzerFx.Extensions
         {
             IEnumerable<BaseObjectCreationExpressionSyntax> r1 = descendantNodes.OfType<ObjectCreationExpressionSyntax>()
                                                                                 .Where(n => (expectedType is null || (semanticModel.GetSymbolInfo(n.Type).Symbol?.Equals(expectedType) ?? false)) &&
-                                                                                            (argumentsPredicate is null || argumentsPredicate(n.ArgumentList.Arguments)))
+                                                                                            (argumentsPredicate is null || argumentsPredicate(n.ArgumentList?.Arguments ?? default)))
                                                                                 .Cast<BaseObjectCreationExpressionSyntax>();
 
             IEnumerable<BaseObjectCreationExpressionSyntax> r2 = descendantNodes.OfType<ImplicitObjectCreationExpressionSyntax>()
@@ -81,7 +81,8 @@ namespace AnalyzerFx.Extensions
 
         public static bool CheckDescendants_CallsMethod(this IEnumerable<SyntaxNode> descendantNodes, string methodName)
             => descendantNodes.OfType<MemberAccessExpressionSyntax>()
-                              .Any(n => n.Name.ToString() == methodName);
+                              .Any(n => n.Name.ToString() == methodName) ||
+               descendantNodes.getCalledMethodCandidates().Any(n => n.Identifier.Text == methodName);
 
         public static bool CheckDescendants_CallsStaticMethod(this IEnumerable<SyntaxNode> descendantNodes, string className, string methodName)
             => descendantNodes.OfType<MemberAccessExpressionSyntax>()
@@ -117,8 +118,8 @@ namespace AnalyzerFx.Extensions
             => checkDescendants_AccessesMember(descendantNodes, propertyAccessed, semanticModel);
 
         private static bool checkDescendants_AccessesMember(this IEnumerable<SyntaxNode> descendantNodes, ISymbol memberAccessed, SemanticModel semanticModel)
-            => descendantNodes.OfType<MemberAccessExpressionSyntax>()
-                              .Any(n => semanticModel.GetSymbolInfo(n.Name).Symbol == memberAccessed);
+            => descendantNodes.OfType<SimpleNameSyntax>()
+                              .Any(n => semanticModel.GetSymbolInfo(n).Symbol == memberAccessed);
 
 
 

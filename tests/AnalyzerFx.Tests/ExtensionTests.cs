@@ -68,6 +68,7 @@ public class ExtensionTests
         Assert.IsTrue(description.AttributeHasCtorArgument_CompareNoCase("buy", "sell"));
         Assert.IsFalse(description.AttributeHasCtorArgument_CompareNoCase("Buy"));
         Assert.IsTrue(FieldType("items").IsEnumerableOf("Item"));
+        Assert.IsTrue(enumerableOfItem.IsEnumerableOf("Item"));
         Assert.IsFalse(FieldType("counts").IsEnumerableOf("Item"));
         Assert.IsTrue(FieldType("items").IsEnumerableOf(ItemType, Compilation));
         Assert.IsTrue(enumerableOfItem.IsEnumerableOf(ItemType, Compilation));
@@ -160,14 +161,19 @@ public class ExtensionTests
     {
         var sell = Method("Sell").DescendantNodes().ToArray();
         var log = Method("Log").DescendantNodes().ToArray();
+        var initialized = SyntaxFactory.ParseExpression("new Item { Size = 1 }").DescendantNodesAndSelf();
 
         Assert.IsTrue(sell.CheckDescendants_CreatesObject(type => type.ToString() == "Item", null));
         Assert.IsFalse(sell.CheckDescendants_CreatesObject(null, arguments => arguments.Count == 1));
+        Assert.IsTrue(initialized.CheckDescendants_CreatesObject(null, arguments => arguments.Count == 0));
+        Assert.IsTrue(initialized.CheckDescendants_CreatesObjectOfType(null, arguments => arguments.Count == 0, Model));
         Assert.AreEqual(2, sell.GetObjectCreationSyntaxDescendants(ItemType, arguments => arguments.Count == 0, Model).Count());
         Assert.IsTrue(sell.CheckDescendants_CreatesObjectOfType(ItemType, null, Model));
         Assert.IsFalse(sell.CheckDescendants_CreatesObjectOfType(ShopType, null, Model));
         Assert.IsTrue(sell.CheckDescendants_CallsMethod("Add"));
         Assert.IsFalse(sell.CheckDescendants_CallsMethod("Remove"));
+        Assert.IsTrue(sell.CheckDescendants_CallsMethod("Log"));
+        Assert.IsTrue(sell.CheckDescendants_CallsMethod(ShopType.GetMethods().Single(m => m.Name == "Log"), Model));
         Assert.IsTrue(log.CheckDescendants_CallsStaticMethod("Helper", "Write"));
         Assert.IsFalse(log.CheckDescendants_CallsStaticMethod("Console", "Write"));
         Assert.IsTrue(sell.CheckDescendants_AccessesMemberWithName("Size"));

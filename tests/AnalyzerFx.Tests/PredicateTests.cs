@@ -16,7 +16,7 @@ public class PredicateTests
             {
                 public abstract double Area();
                 public abstract string Name { get; }
-                public virtual void Draw() { Begin(); Area(); }
+                public virtual void Draw() { _ = nameof(Begin); Begin(); Area(); }
                 protected abstract void Begin();
             }
             public class Circle : Shape

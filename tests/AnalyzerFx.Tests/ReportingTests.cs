@@ -127,6 +127,8 @@ public class ReportingTests
             "[C] as [Class] does not satisfy these conditions: [Implements the I interface]",
             "[B.M()] as [Method] satisfy these conditions: [Returns a Void type]" }, analysis.AnalysisReport.Select(r => r.DetailedResult).ToArray());
         Assert.AreEqual(3, analysis.AnalysisReport[2].StartingCodeLine);
+        analysis.FetchClasses().Assess(new HasInterface(new NamedType("I")), "own message");
+        Assert.AreEqual("own message", analysis.AnalysisReport.Last().DetailedResult);
     }
 
     [TestMethod]

@@ -126,7 +126,7 @@ public static class TypedSymbolExtensions
     public static bool IsEnumerableOf(this ITypeSymbol typeToCheck, string elementTypeName)
     {
         //Check typeToCheck is an IEnumerable of the element type
-        return typeToCheck.AllInterfaces.Any(inf =>
+        return typeToCheck.AllInterfaces.Prepend(typeToCheck).OfType<INamedTypeSymbol>().Any(inf =>
             inf.MetadataName == "IEnumerable`1" &&
             //Type Check
             inf.TypeArguments.First().MetadataName == elementTypeName);

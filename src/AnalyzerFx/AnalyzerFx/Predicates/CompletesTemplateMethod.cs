@@ -42,7 +42,7 @@ namespace AnalyzerFx.Predicates
                 return templateMethodSyntax.DescendantNodes().OfType<InvocationExpressionSyntax>().All(call =>
                 {
                     var invokedMethod = baseModel.GetSymbolInfo(call).Symbol as IMethodSymbol;
-                    return !invokedMethod.IsAbstract || 
+                    return invokedMethod?.IsAbstract != true || 
                         invokedMethod.ContainingType != templateMethodSymbol.ContainingType ||
                         candidateOverrides.Any(@override => @override != null && @override.OverriddenMethod == invokedMethod);
                 });

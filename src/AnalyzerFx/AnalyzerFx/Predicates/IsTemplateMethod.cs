@@ -27,7 +27,7 @@ namespace AnalyzerFx.Predicates
             return methodSyntax.DescendantNodes().OfType<InvocationExpressionSyntax>().Any(call =>
             {
                 var invokedMethod = model.GetSymbolInfo(call).Symbol as IMethodSymbol;
-                return invokedMethod.IsAbstract && invokedMethod.ContainingType == method.ContainingType;
+                return invokedMethod?.IsAbstract == true && invokedMethod.ContainingType == method.ContainingType;
             });
         }
     }

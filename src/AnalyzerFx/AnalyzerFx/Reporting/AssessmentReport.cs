@@ -19,6 +19,10 @@ namespace AnalyzerFx.Reporting
         {
             get
             {
+                if (detailedMessageOverride != null)
+                {
+                    return detailedMessageOverride;
+                }
                 var filterText = string.Join(", ", Filters.ToArray());
                 return $"[{QualifiedName ?? Name}] as [{filterText}] {(Success ? "satisfy" : "does not satisfy")} these conditions: [{Condition}]";
             }
