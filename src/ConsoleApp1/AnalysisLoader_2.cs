@@ -16,8 +16,8 @@ namespace ConsoleApp1
             analyzerManager.GetProject(path);
 
 
-            var project = Enumerable.Single(analyzerManager.Projects).Value.GetWorkspace().CurrentSolution.Projects;
-            var compilation = Enumerable.Single(project).GetCompilationAsync().Result;
+            var projects = Enumerable.Single(analyzerManager.Projects).Value.GetWorkspace().CurrentSolution.Projects;
+            var compilation = Enumerable.Single(projects).GetCompilationAsync().Result;
             ImmutableArray<Diagnostic> compilationDiagnostics = compilation.GetDiagnostics();
             foreach (Diagnostic diagnostic in compilationDiagnostics)
             {
@@ -42,8 +42,8 @@ namespace ConsoleApp1
             }
 
             var singularProject = Enumerable.Single(analyzerManager.Projects);
-            var project = singularProject.Value.GetWorkspace().CurrentSolution.Projects;
-            var compilation = Enumerable.Single(project).GetCompilationAsync().Result;
+            var projects = singularProject.Value.GetWorkspace().CurrentSolution.Projects;
+            var compilation = Enumerable.Single(projects).GetCompilationAsync().Result;
 
             // Let's see if this project compiles...
             ImmutableArray<Diagnostic> compilationDiagnostics = compilation.GetDiagnostics();

@@ -14,8 +14,8 @@ namespace ConsoleApp1
                 string filePathRelativeToCwd = args.Length > 0  ? args[0] : "..\\..\\..\\..\\..\\Test\\Task2\\Shapes.sln";
                 Console.WriteLine("Current directory: " + Directory.GetCurrentDirectory());
 
-                Compilation compilation3 = AnalysisLoader_2.SingleProjectFromSolutionPath(filePathRelativeToCwd);
-                Console.WriteLine(compilation3.ToString());
+                Compilation compilation = AnalysisLoader_2.SingleProjectFromSolutionPath(filePathRelativeToCwd);
+                Console.WriteLine(compilation.ToString());
             }
             catch (Exception e)
             {

@@ -61,7 +61,7 @@ public class Analysis{
 
     public void ReportSimpleInconclusive(string conditionMessage)
     {
-        AnalysisReport.Add(SimpleReport.CreateForInconclusive(inconClusiveMessagePart + conditionMessage, TaskContext));
+        AnalysisReport.Add(SimpleReport.CreateForInconclusive(inconclusiveMessagePart + conditionMessage, TaskContext));
     }
 
     public void ReportSimpleIndicator(string conditionMessage)
@@ -74,7 +74,7 @@ public class Analysis{
         AnalysisReport.Add(SimpleReport.Create(success, conditionMessage, TaskContext));
     }
 
-    private const string inconClusiveMessagePart = "The following condition is met in multiple places, the result is inconclusive:";
+    private const string inconclusiveMessagePart = "The following condition is met in multiple places, the result is inconclusive:";
     
     public void ReportSimple(bool inconclusiveCondition, string inconclusiveMessage, bool success,
         string conditionMessage)
@@ -92,7 +92,7 @@ public class Analysis{
     /// <returns></returns>
     public T? GetSingle_AddReport<T>(ICollection<T> items, String reportString, bool notFoundIsSuccess = false) where T: class
     {
-        ReportSimple(items.Count > 1, inconClusiveMessagePart + reportString, notFoundIsSuccess || items.Count == 1, notFoundIsSuccess ? "[Non-mandatory condition]" + reportString : reportString);
+        ReportSimple(items.Count > 1, inconclusiveMessagePart + reportString, notFoundIsSuccess || items.Count == 1, notFoundIsSuccess ? "[Non-mandatory condition]" + reportString : reportString);
         return items.Count > 1 ? default(T) : items.SingleOrDefault();
     }
 

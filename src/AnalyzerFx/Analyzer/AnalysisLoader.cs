@@ -13,7 +13,7 @@ public class AnalysisLoader
     public static CompilationContext CompilationContextFromCsprojPath(String path)
     {
         var manager = new AnalyzerManager();
-        var csProjPath = manager.GetProject(path);
+        manager.GetProject(path);
 
         var solution = manager.Projects.Single().Value.GetWorkspace().CurrentSolution;
 
@@ -25,7 +25,7 @@ public class AnalysisLoader
     public static Analysis AnalysisFromCsprojPath(String path)
     {
         var manager = new AnalyzerManager();
-        var csProjPath = manager.GetProject(path);
+        manager.GetProject(path);
 
         var compilation = manager.Projects.Single()
             .Value
@@ -41,12 +41,10 @@ public class AnalysisLoader
     {
         var manager = new AnalyzerManager(path);
 
-        var project2 = manager.Projects.Single();
-         foreach (var result in project2.Value.Build())
+        var project = manager.Projects.Single();
+         foreach (var result in project.Value.Build())
              System.Console.WriteLine(result);
         
-        var project = manager.Projects.Single();
-
 
         var compilation = project.Value
             .GetWorkspace()

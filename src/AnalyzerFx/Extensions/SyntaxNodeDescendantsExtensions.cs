@@ -20,12 +20,12 @@ namespace AnalyzerFx.Extensions
 
         public static IEnumerable<BaseObjectCreationExpressionSyntax> GetObjectCreationSyntaxDescendants(this IEnumerable<SyntaxNode> descendantNodes, INamedTypeSymbol? expectedType, Func<SeparatedSyntaxList<ArgumentSyntax>, bool>? argumentsPredicate, SemanticModel semanticModel)
         {
-            IEnumerable<BaseObjectCreationExpressionSyntax> r1 = descendantNodes.OfType<ObjectCreationExpressionSyntax>()
+            IEnumerable<BaseObjectCreationExpressionSyntax> explicitCreations = descendantNodes.OfType<ObjectCreationExpressionSyntax>()
                                                                                 .Where(n => (expectedType is null || (semanticModel.GetSymbolInfo(n.Type).Symbol?.Equals(expectedType) ?? false)) &&
                                                                                             (argumentsPredicate is null || argumentsPredicate(n.ArgumentList?.Arguments ?? default)))
                                                                                 .Cast<BaseObjectCreationExpressionSyntax>();
 
-            IEnumerable<BaseObjectCreationExpressionSyntax> r2 = descendantNodes.OfType<ImplicitObjectCreationExpressionSyntax>()
+            IEnumerable<BaseObjectCreationExpressionSyntax> implicitCreations = descendantNodes.OfType<ImplicitObjectCreationExpressionSyntax>()
                                                                                 .Where(n => {
                                                                                     if (expectedType is not null)
                                                                                     {
@@ -39,7 +39,7 @@ namespace AnalyzerFx.Extensions
                                                                                     return true;
                                                                             });
 
-            return r1.Union(r2);
+            return explicitCreations.Union(implicitCreations);
         }
 
 
@@ -135,16 +135,16 @@ namespace AnalyzerFx.Extensions
 
         public static IEnumerable<IdentifierNameSyntax> getCalledMethodCandidates(this IEnumerable<SyntaxNode> descendantNodes)
         {
-            IEnumerable<IdentifierNameSyntax> callNodes1 = descendantNodes.OfType<InvocationExpressionSyntax>()
+            IEnumerable<IdentifierNameSyntax> plainNameCalls = descendantNodes.OfType<InvocationExpressionSyntax>()
                                                                           .Where(n => n.Expression is IdentifierNameSyntax)
                                                                           .Select(n => (IdentifierNameSyntax)n.Expression);
 
-            IEnumerable<IdentifierNameSyntax> callNodes2 = descendantNodes.OfType<InvocationExpressionSyntax>()
+            IEnumerable<IdentifierNameSyntax> memberAccessCalls = descendantNodes.OfType<InvocationExpressionSyntax>()
                                                                           .Where(n => n.Expression is MemberAccessExpressionSyntax memberAccess &&
                                                                                       memberAccess.Name is IdentifierNameSyntax)
                                                                           .Select(n => (IdentifierNameSyntax)((MemberAccessExpressionSyntax)n.Expression).Name);
 
-            return callNodes1.Union(callNodes2);
+            return plainNameCalls.Union(memberAccessCalls);
         }
     }
 }

@@ -27,8 +27,8 @@ namespace AnalyzerFx.Predicates
             this.Cache.Name = ClassSyntax.Identifier.ToString();
             foreach (var VariableSyntax in ClassSyntax.ChildNodes().OfType<FieldDeclarationSyntax>().SelectMany(field => field.DescendantNodes().OfType<VariableDeclaratorSyntax>()))
             {
-                var property = Context.GetSemanticModel(VariableSyntax.SyntaxTree).GetDeclaredSymbol(VariableSyntax) as IFieldSymbol;
-                if (property.Type.IsCollectionOfType(type))
+                var field = Context.GetSemanticModel(VariableSyntax.SyntaxTree).GetDeclaredSymbol(VariableSyntax) as IFieldSymbol;
+                if (field.Type.IsCollectionOfType(type))
                 {
                     return true;
                 }

@@ -68,14 +68,14 @@ namespace AnalyzerFx.Reporting
                     return detailedMessageOverride;
                 }
                 var filters = string.Join(", ", Filters.ToArray());
-                var label = QualifiedName ?? Name;
+                var name = QualifiedName ?? Name;
                 if (Success)
                 {
                     if (Name == null)
                     {
                         return string.Format("Fulfilling [{0}] found and labelled [{1}]", filters, Label ?? "Nothing");
                     }
-                    var result = $"The [{label}] satisfies the following conditions: [{filters}].";
+                    var result = $"The [{name}] satisfies the following conditions: [{filters}].";
                     if (Label == null)
                     {
                         return result;

@@ -36,14 +36,14 @@ namespace AnalyzerFx.Test
 
                 // Try to find a method or property getter that returns a string.
                 var stringType = new CSharpType(typeof(string));
-                var found2 = this.analysis.FetchGetterOrMethodOfClass(oldBaseClass)
+                var stringMethod = this.analysis.FetchGetterOrMethodOfClass(oldBaseClass)
                                             .Filter(new And(new IsAbstract(), new Or(new MethodReturnsType(stringType), new PropGetsType(stringType))))
                                             .FoundSingle();
-                if (found2 != null)
+                if (stringMethod != null)
                 {
                     // Assess overrides.
                     classes.Filter(new HasBase(new DeclarationType(oldBaseClass)))
-                             .Assess(new OverridesGetterOrMethod(found2));
+                             .Assess(new OverridesGetterOrMethod(stringMethod));
                 }
             }
 

@@ -18,24 +18,24 @@ namespace AnalyzerFx.TestEnv
             }
             if (variable != null)
             {
-                T convertedString;
+                T convertedValue;
                 if (typeof(T) == typeof(string))
                 {
-                    convertedString = (T)(object)variable;
+                    convertedValue = (T)(object)variable;
                 }
                 else if (typeof(T) == typeof(bool))
                 {
-                    convertedString = (T)(object)Convert.ToBoolean(variable);
+                    convertedValue = (T)(object)Convert.ToBoolean(variable);
                 }
                 else if (typeof(T) == typeof(int))
                 {
-                    convertedString = (T)(object)Convert.ToInt32(variable);
+                    convertedValue = (T)(object)Convert.ToInt32(variable);
                 }
                 else
                 {
                     throw new NotSupportedException("getSetting: The specified type is not supported");
                 }
-                applySettingAction(convertedString);
+                applySettingAction(convertedValue);
             }
             context.WriteLine(settingName + ": " + variable);
         }
