@@ -126,9 +126,9 @@ namespace AnalyzerFx.Extensions
 
         public static SyntaxNode BodyOrExpressionBody(this MethodDeclarationSyntax methodSyntaxNode)
         {
-            return (methodSyntaxNode).Body == null ?
-                (methodSyntaxNode.ExpressionBody as SyntaxNode) :
-                (methodSyntaxNode.Body as SyntaxNode);
+            return methodSyntaxNode.Body == null ?
+                methodSyntaxNode.ExpressionBody :
+                methodSyntaxNode.Body;
         }
     }
 }

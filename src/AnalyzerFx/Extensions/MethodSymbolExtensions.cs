@@ -47,8 +47,7 @@ namespace AnalyzerFx.Extensions
             var declSyntax = methodSymbol.DeclaringSyntaxReferences.SingleOrDefault();
             if(declSyntax != null)
             {
-                var desc = declSyntax.GetSyntax(CancellationToken.None).DescendantNodes();
-                return desc;
+                return declSyntax.GetSyntax(CancellationToken.None).DescendantNodes();
             }
             return Enumerable.Empty<SyntaxNode>();
         }

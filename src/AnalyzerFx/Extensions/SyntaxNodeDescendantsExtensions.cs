@@ -22,8 +22,7 @@ namespace AnalyzerFx.Extensions
         {
             IEnumerable<BaseObjectCreationExpressionSyntax> explicitCreations = descendantNodes.OfType<ObjectCreationExpressionSyntax>()
                                                                                 .Where(n => (expectedType is null || (semanticModel.GetSymbolInfo(n.Type).Symbol?.Equals(expectedType) ?? false)) &&
-                                                                                            (argumentsPredicate is null || argumentsPredicate(n.ArgumentList?.Arguments ?? default)))
-                                                                                .Cast<BaseObjectCreationExpressionSyntax>();
+                                                                                            (argumentsPredicate is null || argumentsPredicate(n.ArgumentList?.Arguments ?? default)));
 
             IEnumerable<BaseObjectCreationExpressionSyntax> implicitCreations = descendantNodes.OfType<ImplicitObjectCreationExpressionSyntax>()
                                                                                 .Where(n => {

@@ -64,8 +64,6 @@ namespace AnalyzerFx.Predicates
             foreach (var indexer in indexers)
             {
                 var returned = indexer.Expression;
-                var symbol = semanticModel.GetSymbolInfo(returned).Symbol;
-
                 var field = semanticModel.GetSymbolInfo(returned).Symbol as IFieldSymbol;
                 if (field != null)
                     if (field.Type.IsCollectionOfType(type))

@@ -49,10 +49,8 @@ namespace AnalyzerFx.Validation
 	{
 		public static void ThrowIfDirectoryDoesNotExist(string dir)
 		{
-			var currentFolder = Directory.GetCurrentDirectory();
-			var enumeratedFolderFullPath = Path.Combine(dir);
-			if (!Directory.Exists(enumeratedFolderFullPath))
-				throw new Exception("The folder named \"" + dir + "\" does not exist: " + Path.GetFullPath(enumeratedFolderFullPath));
+			if (!Directory.Exists(dir))
+				throw new Exception("The folder named \"" + dir + "\" does not exist: " + Path.GetFullPath(dir));
 
 		}
 		public static string GetSingleCsprojAtPathRecursive(string directory)
