@@ -118,7 +118,7 @@ public static class TypedSymbolExtensions
     }
 
     /// <summary>
-    /// Determines if the typeSymbol is an IEnumerable2 of some type.
+    /// Determines if the typeSymbol is an <see cref="IEnumerable{T}"/> of some type.
     /// </summary>
     /// <param name="typeToCheck"></param>
     /// <param name="elementTypeName">The type's name. Note: Not the full name but the short name. E.g. if short name is needed, 'Bla' and not 'Ns1.Bla'</param>
@@ -133,7 +133,7 @@ public static class TypedSymbolExtensions
     }
 
     /// <summary>
-    /// Determines if the typeSymbol is an IEnumerable2 of some type.
+    /// Determines if the typeSymbol is an <see cref="IEnumerable{T}"/> of some type.
     /// </summary>
     /// <param name="typeToCheck"></param>
     /// <param name="elementType"></param>
@@ -149,7 +149,7 @@ public static class TypedSymbolExtensions
     }
 
     /// <summary>
-    /// Determines if the typeSymbol is an array or an IEnumerable2 whose element type the proxy matches.
+    /// Determines if the typeSymbol is an array or an <see cref="IEnumerable{T}"/> whose element type the proxy matches.
     /// </summary>
     /// <param name="typeToCheck"></param>
     /// <param name="elementType"></param>
