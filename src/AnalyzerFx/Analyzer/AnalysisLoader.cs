@@ -45,7 +45,6 @@ public class AnalysisLoader
          foreach (var result in project.Value.Build())
              System.Console.WriteLine(result);
         
-
         var compilation = project.Value
             .GetWorkspace()
             .CurrentSolution
