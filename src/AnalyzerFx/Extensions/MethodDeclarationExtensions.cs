@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
@@ -103,18 +104,18 @@ namespace AnalyzerFx.Extensions
                 eventOrDelegateName + " ("
             };
 
-            var methodBodyString = methodSyntaxNode.BodyOrExpressionBody().ToString();
+            var methodBodyString = methodSyntaxNode.BodyOrExpressionBody()?.ToString() ?? string.Empty;
 
-            if (acceptedConditionalMemberAccessStrings.Sum(acceptedString => methodBodyString.CountStringOccurrences(acceptedString)) >= 1)
+            if (acceptedConditionalMemberAccessStrings.Sum(acceptedString => Regex.Matches(methodBodyString, @"(?<!\w)" + Regex.Escape(acceptedString)).Count) >= 1)
             {
                 nullCheckPerformed = true;
                 conditialMemberAccessUsedForNullCheck = true;
                 return true;
             }
 
-            if (acceptedImplicitInvokeStrings.Sum(acceptedString => methodBodyString.CountStringOccurrences(acceptedString)) >= 1)
+            if (acceptedImplicitInvokeStrings.Sum(acceptedString => Regex.Matches(methodBodyString, @"(?<!\w)" + Regex.Escape(acceptedString)).Count) >= 1)
             {
-                nullCheckPerformed = methodBodyString.Contains($"{eventOrDelegateName} != null") || methodBodyString.Contains($"{eventOrDelegateName}!=null");
+                nullCheckPerformed = Regex.IsMatch(methodBodyString, @"(?<!\w)" + Regex.Escape(eventOrDelegateName) + "( != null|!=null)");
                 conditialMemberAccessUsedForNullCheck = false;
                 return true;
             }
