@@ -93,8 +93,8 @@ namespace AnalyzerFx.Extensions
                     return methodToCheck.Parameters[0].Type.Equals(expectedParams[0]);
                 }
 
-                var actualParams = methodToCheck.Parameters.OrderBy(p => p.Type.MetadataName).ToArray();
-                var expParamsOrdered = expectedParams.OrderBy(p => p.MetadataName).ToArray();
+                var actualParams = methodToCheck.Parameters.OrderBy(p => p.Type.ToDisplayString()).ToArray();
+                var expParamsOrdered = expectedParams.OrderBy(p => p.ToDisplayString()).ToArray();
 
                 for (int i = 0; i < methodToCheck.Parameters.Length; i++)
                 {

@@ -21,7 +21,7 @@ public static class VariableDeclarationExtensions
             foreach (var type in variableTypeArguments)
             {
                 if (type is PredefinedTypeSyntax) 
-                    break;
+                    continue;
                 if (type is IdentifierNameSyntax typeName)
                 {
                     if(typeName.Identifier.Value.Equals(ofTypeNode.Identifier.Value))
