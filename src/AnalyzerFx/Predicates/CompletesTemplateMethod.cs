@@ -44,7 +44,7 @@ namespace AnalyzerFx.Predicates
                     var invokedMethod = baseModel.GetSymbolInfo(call).Symbol as IMethodSymbol;
                     return invokedMethod?.IsAbstract != true || 
                         invokedMethod.ContainingType != templateMethodSymbol.ContainingType ||
-                        candidateOverrides.Any(@override => @override != null && @override.OverriddenMethod == invokedMethod);
+                        candidateOverrides.Any(@override => @override != null && @override.OverriddenMethod?.OriginalDefinition == invokedMethod.OriginalDefinition);
                 });
             });
         }

@@ -43,7 +43,8 @@ namespace AnalyzerFx.Predicates
                 }
 
                 if (member.DescendantNodes().OfType<MemberAccessExpressionSyntax>()
-                    .Any(n => n.Name.Identifier.Text == "ForEach"))
+                    .Any(n => n.Name.Identifier.Text == "ForEach" && semanticModel.GetSymbolInfo(n).Symbol is IMethodSymbol forEach &&
+                        (forEach.ReceiverType.IsCollectionOfType(type) || forEach.Parameters.Any(p => p.Type.IsCollectionOfType(type)))))
                     return true;
             }
 
