@@ -207,10 +207,8 @@ public class Analysis{
             syntaxNodes.AddRange(root
                 .ChildNodes().OfType<InterfaceDeclarationSyntax>());
             
-            var namespaceNode = root
-                .ChildNodes().OfType<BaseNamespaceDeclarationSyntax>().FirstOrDefault();
-
-            if (namespaceNode != null)
+            foreach (var namespaceNode in root
+                .ChildNodes().OfType<BaseNamespaceDeclarationSyntax>())
             {
                 syntaxNodes.AddRange(namespaceNode.ChildNodes().OfType<InterfaceDeclarationSyntax>());
             }
