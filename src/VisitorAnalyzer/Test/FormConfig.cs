@@ -31,7 +31,7 @@ namespace VisitorAnalyzer.Test
 				var str = new CSharpType(typeof(string));
 				var categoryMethod = analysis.FetchGetterOrMethodOfClass(intBaseClass).Filter(new And(new IsAbstract(), new Or(new MethodReturnsType(str), new PropGetsType(str)))).FoundSingle("CATEGORY_METHOD");
 
-				var numChoice = new ChoiceType(new TypeProxy[] {new CSharpType(typeof(double)), new CSharpType(typeof(double))});
+				var numChoice = new ChoiceType(new TypeProxy[] {new CSharpType(typeof(double)), new CSharpType(typeof(int))});
 				var areaMethod = analysis.FetchGetterOrMethodOfClass(intBaseClass).Filter(new And(new IsAbstract(), new Or(new MethodReturnsType(numChoice), new PropGetsType(numChoice)))).FoundSingle("AREA_ACCESS");
 
 				var classes = analysis.FetchClasses().Filter(new HasBase(new DeclarationType(intBaseClass)));

@@ -15,7 +15,7 @@ namespace VisitorAnalyzer.Test
 		protected override void Configuration()
 		{
 			var editboxClass = analysis.Compilation.SyntaxTrees
-				.Select(tree => tree.GetRoot().DescendantNodes().OfType<ClassDeclarationSyntax>().SingleOrDefault())
+				.SelectMany(tree => tree.GetRoot().DescendantNodes().OfType<ClassDeclarationSyntax>())
 				.Where(node => node != null && node.Identifier.ToString() == "Editbox")
 				.Single();
 
